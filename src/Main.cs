@@ -5,7 +5,6 @@ using TorvoLor.Adventure;
 using TorvoLor.GeneratedCode;
 using Fabric;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 
 public class Main : AdventureMain
 {

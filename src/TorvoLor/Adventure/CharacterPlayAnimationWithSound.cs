@@ -24,7 +24,7 @@ namespace TorvoLor.Adventure
             {
                 var animationLength = character.animationController.GetAnimationLength(animationName);
 
-                var animAction = new global::CharacterAnimationAction ();
+                var animAction = new global::PlayCharacterAnimation ();
                 animAction.Init (character, storyItem.content);
                 character.AddAction (animAction);
 
