@@ -192,8 +192,9 @@ public class GameScene
 			type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)?.SetValue(target, value);
 	}
 
-	// An asset by name, else a scene object by name or unique id; null when there is none.
+	// A scene object, inactive ones too, by name or unique id.
 	public GameObject Find(string id) { return Object.FindObjectsOfType<Transform>(true).FirstOrDefault(t => t.name == id || t.GetComponent<LevelObject>()?.uniqueId == id)?.gameObject; }
+	// An asset by name, else a scene object by unique id; null when there is none.
 	Object FindAsset(string id) { return assets.FirstOrDefault(a => a.name == id) ?? (Object)Find(id)?.GetComponent<LevelObject>(); }
 
 	public void Run(float seconds)
@@ -266,7 +267,7 @@ public class GameScene
 	// Calls a public method of a component on the object, as a UI button's event would, and prints what it returns.
 	public object Call(string name, string methodName, string argument)
 	{
-		foreach (var component in Find(name).GetComponentsInChildren<Component>())
+		foreach (var component in Find(name)?.GetComponentsInChildren<Component>() ?? new Component[0])
 		{
 			var method = component.GetType().GetMethods().FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1));
 			if (method == null)
@@ -300,8 +301,7 @@ public class GameScene
 		var vignette = weather.GetComponentInChildren<Image>().color;
 		Console.WriteLine($"weather {(weather.hasWeather ? "rain" : "none")} vignette alpha {vignette.a:0.###} Rain parameter {rainParameter:0.###}");
 		Console.WriteLine($"rain area {rain.spawnPerSecondFrom:0.#}-{rain.spawnPerSecondTo:0.#} a second, alpha {rain.alphaFrom:0.##}-{rain.alphaTo:0.##}, {BaseLevelControllerWithCharacters.Instance.objectPoolContainer.GetComponentsInChildren<SpriteRenderer>().Length} drops");
-		EventManager.Instance.IsEventActive(null, null);
-		Console.WriteLine("sounds playing: " + string.Join(", ", EventManager.Instance.activeEvents));
+		Console.WriteLine("sounds playing: " + string.Join(", ", EventManager.Instance.activeEvents.Where(e => e.endTime > Time.time)));
 		Console.WriteLine("music: " + string.Join(", ", Object.FindObjectsOfType<FabricSoundFader>().Select(f => f + (f.IsPlaying ? " playing" : " stopped"))));
 		Console.WriteLine($"scene fader {BaseUIManager.Instance.sceneFader.amplitude:0.##}, scene {SceneManager.GetActiveScene().name}");
 	}

@@ -33,6 +33,7 @@ namespace UnityEngine
 			{
 				if (go.activeInHierarchy)
 					MonoBehaviour.Send(go, "OnDisable");
+				go.activeSelf = false;
 				foreach (var child in go.transform.children.ToList())
 					Destroy(child.gameObject);
 				foreach (var component in go.components)
