@@ -344,7 +344,7 @@ namespace TorvoLor.Adventure
 
 	public class Conversation : MonoBehaviour
 	{
-		readonly List<(string id, Speaker speaker)> _members = new List<(string, Speaker)>();
+		readonly List<string> _memberIds = new List<string>();
 
 		// The player, or the character that joined in that place.
 		public BaseCharacter Get(ConversationMemberTarget target)
@@ -352,12 +352,12 @@ namespace TorvoLor.Adventure
 			if (target == ConversationMemberTarget.Player)
 				return AdventureMain.PlayerController.firstPlayer.playerCharacter;
 			var index = (int)target - 1;
-			return index < _members.Count ? AdventureMain.Level.GetCharacter(_members[index].id) : null;
+			return index < _memberIds.Count ? AdventureMain.Level.GetCharacter(_memberIds[index]) : null;
 		}
 
 		public void Join(string id, Speaker speaker)
 		{
-			_members.Add((id, speaker));
+			_memberIds.Add(id);
 		}
 	}
 
