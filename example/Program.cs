@@ -73,7 +73,7 @@ public class GameScene
 		steps.clips.AddRange(new[] { "step1", "step2", "step3" }.Select(name => new AudioClip { name = name }));
 
 		var fabric = Add<EventManager>("Fabric");
-		foreach (var (eventName, length) in new[] { ("Music/level", 0f), ("Rain", 0), ("SFX/footstep", 0.2f), ("SFX/stop", 0.3f), ("SFX/action", 0.5f), ("SFX/menu/nav", 0.2f) })
+		foreach (var (eventName, length) in new[] { ("Music/level", 0f), ("Music/sting", 2), ("Rain", 0), ("SFX/footstep", 0.2f), ("SFX/stop", 0.3f), ("SFX/action", 0.5f), ("SFX/menu/nav", 0.2f) })
 		{
 			var listener = Add<EventListener>("Listener " + eventName, fabric.transform);
 			listener._eventName = eventName;

@@ -61,11 +61,8 @@ public class FabricSoundFader : BaseSoundFader
             {
                 if(asset.postAudio)
                 {
-                    var postSound = Main.AudioManager.Play(asset.postAudio) as FabricSoundInstance;
-                    if (postSound != null)
-                    {
-                        postSound.Stop();
-                    }
+                    // The post audio follows the fader, so it is left to play on.
+                    Main.AudioManager.Play(asset.postAudio);
                 }
             }
 

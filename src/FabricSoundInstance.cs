@@ -21,7 +21,23 @@ public class FabricSoundInstance : SoundInstance
         get { return _state == PlayingState.Playing; }
     }
 
-    public ITarget2D target { get; set; }
+    ITarget2D _target;
+
+    /// <summary>
+    /// Assigning a target subscribes to it, so the sound stops when the target becomes invalid.
+    /// </summary>
+    public ITarget2D target
+    {
+        get { return _target; }
+        set
+        {
+            if (_target != null)
+                _target.becomesInvalid -= TargetBecomesInvalid;
+            _target = value;
+            if (_target != null)
+                _target.becomesInvalid += TargetBecomesInvalid;
+        }
+    }
 
     private enum PlayingState
     {

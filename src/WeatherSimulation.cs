@@ -61,6 +61,9 @@ public class WeatherSimulation : BaseWeatherSimulation
     {
         _rainArea = GameObjectUtilities.FindObjectOfType<SpawnArea>((x) => { return x.name.ToLower().Contains("rain"); }, false);
 
+        // A rain sound still playing from an earlier start is stopped before it is replaced.
+        if (_rainingSoundInstance != null)
+            _rainingSoundInstance.Stop();
         _rainingSoundInstance = MainBase.BaseAudioManager.Play(_rainSound);
 
         StartWeather(WeatherType.Rain, fadeInDuration);
