@@ -231,19 +231,17 @@ namespace TorvoLor.Framework
 		protected abstract void ApplyAmplitude(float amplitude);
 	}
 
-	// The highlight on usable ground: its sprite's alpha pulses between the two values, scaled down when
-	// the ground is not focused.
+	// The highlight on usable ground: its sprite's alpha pulses between the two values, scaled down as
+	// the ground is shown unfocused.
 	public abstract class UsableFocusGround : MonoBehaviour
 	{
-		public bool isFocused;
-
 		protected abstract float alphaModifierOnNotFocused { get; }
 		protected abstract float minAlpha { get; }
 		protected abstract float maxAlpha { get; }
 
 		void Update()
 		{
-			var alpha = Mathf.Lerp(minAlpha, maxAlpha, (Mathf.Sin(Time.time * 4) + 1) / 2) * (isFocused ? 1 : alphaModifierOnNotFocused);
+			var alpha = Mathf.Lerp(minAlpha, maxAlpha, (Mathf.Sin(Time.time * 4) + 1) / 2) * alphaModifierOnNotFocused;
 			var sprite = GetComponent<SpriteRenderer>();
 			sprite.color = sprite.color.WithAlpha(alpha);
 		}
