@@ -80,7 +80,7 @@ public class SpawnArea : MonoBehaviour, IHasCustomLevelEditorData
 		
 		if (checkForCollision)
 		{
-            if (!_colliderList.OverLapPoint((Vector2)pos))
+            if (!_colliderList.OverLapPoint(pos))
                 return;
 		}
 		
@@ -88,9 +88,7 @@ public class SpawnArea : MonoBehaviour, IHasCustomLevelEditorData
 		
 		var prefab = prefabs.PickRandom();
 
-        var spawnParent = this.spawnParent;
-
-        var clone = GameObjectFactory.GameObject(prefab, (Vector3?)pos, (Quaternion?)null, (Vector3?)null, spawnParent, false);
+        var clone = GameObjectFactory.GameObject(prefab, pos, null, null, spawnParent, false);
 		
 		var amount = Mathf.Lerp(alphaFrom, alphaTo, spawnPosRelative.y);
 		
@@ -112,9 +110,7 @@ public class SpawnArea : MonoBehaviour, IHasCustomLevelEditorData
 	{
         yield return Main.PrefabPool.WaitForSeconds(time);
 
-        var spawnParent = this.spawnParent;
-		
-		var clone = GameObjectFactory.GameObject(prefab, (Vector3?)spawnPos, (Quaternion?)null, (Vector3?)null, spawnParent, false);
+		var clone = GameObjectFactory.GameObject(prefab, spawnPos, null, null, spawnParent, false);
 		
 		Destroy(clone, destroyDelayedInstanceAfter);
 	}
