@@ -40,9 +40,9 @@ public class FabricAudioAsset : TorvoLor.Framework.AudioAsset
     public override BaseSoundFader GetSoundFader()
     {
 		string gameObjectName = "SoundFader_" + this;
-		var go = GameObjectFactory.NewGameObject<FabricSoundFader>(gameObjectName);
-        go.SetAsset(this);
-        return go;
+		var fader = GameObjectFactory.NewGameObject<FabricSoundFader>(gameObjectName);
+        fader.SetAsset(this);
+        return fader;
     }
 
 }

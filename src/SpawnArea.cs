@@ -31,7 +31,7 @@ public class SpawnArea : MonoBehaviour, IHasCustomLevelEditorData
 	
 	Collider2D[] _colliderList;
 	
-	float baggage;
+	float spawnRemainder;
 	
 	protected void Start()
 	{
@@ -42,13 +42,13 @@ public class SpawnArea : MonoBehaviour, IHasCustomLevelEditorData
 	{
 		var spawnPerSecond = Mathf.Lerp(spawnPerSecondFrom, spawnPerSecondTo, TorvoLor.Core.Random.value);
 		
-		var val = Time.deltaTime * spawnPerSecond + baggage;
+		var val = Time.deltaTime * spawnPerSecond + spawnRemainder;
 		
 		int intVal = (int) val;
 		
 		Spawn(intVal);
 		
-		baggage = val - intVal;
+		spawnRemainder = val - intVal;
 	}
 	
 	void Spawn(int spawnCount)
@@ -98,11 +98,11 @@ public class SpawnArea : MonoBehaviour, IHasCustomLevelEditorData
 		
 		Destroy(clone, destroyInstanceAfter);
 		
-		var spawations = delayedSpawn.PickRandom();
+		var delayedPrefab = delayedSpawn.PickRandom();
 		
-		if (spawations != null)
+		if (delayedPrefab != null)
 		{
-			StartCoroutine(SpawnDelayed(spawations, pos, delayTime));
+			StartCoroutine(SpawnDelayed(delayedPrefab, pos, delayTime));
 		}		
 	}
 
