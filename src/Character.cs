@@ -20,9 +20,9 @@ public class Character : AdventureCharacter
         _walker.movementStateChanged += _walker_movementStateChanged;
     }
 
-    void _walker_movementStateChanged(Walker2D.MovementState obj)
+    void _walker_movementStateChanged(Walker2D.MovementState state)
     {
-        if (obj == Walker2D.MovementState.Still)
+        if (state == Walker2D.MovementState.Still)
             Main.AudioManager.Play(stoppedWalkingSound, gameObject);
     }
 
